@@ -34,7 +34,7 @@ if (feature == "SharePointProject3")
     }
 
     Activate(new SharePointProject3.Features.Feature1.Feature1EventReceiver(), site);
-    foreach (PublishingPage page in pages)
+    foreach (PublishingPage page in PublishingWeb.GetPublishingWeb(web).GetPublishingPages())
     {
         Console.WriteLine($"{page.Url} current={page.IncludeInCurrentNavigation} global={page.IncludeInGlobalNavigation}");
     }

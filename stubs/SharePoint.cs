@@ -1,5 +1,7 @@
 // Stand-in for SharePoint's object model (Microsoft.SharePoint): only the members that the feature
 // receivers call, plus what a host needs to make a site. It is not SharePoint; see README.md.
+using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Microsoft.SharePoint.Publishing;
 
@@ -34,7 +36,7 @@ namespace Microsoft.SharePoint
         public SPWeb OpenWeb() => rootWeb;
     }
 
-    public class SPWeb
+    public class SPWeb : IDisposable
     {
         internal SPWeb(string url)
         {
@@ -45,8 +47,13 @@ namespace Microsoft.SharePoint
         public SPListCollection Lists { get; } = new SPListCollection();
         public SPContentTypeCollection AvailableContentTypes { get; } = new SPContentTypeCollection();
 
-        /// <summary>Null until the web has publishing pages.</summary>
-        internal PublishingPageCollection PublishingPages { get; set; }
+        /// <summary>The saved publishing pages; null until the web has any.</summary>
+        internal List<PublishingPage> PublishingPages { get; set; }
+
+        /// <summary>The stand-in holds nothing outside memory, so there is nothing to release.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     public class SPList

@@ -12,7 +12,10 @@ public class SiteFeatureTests
         var site = new SPSite("http://intranet/sites/policy");
         SPWeb web = site.OpenWeb();
         PublishingPageCollection pages = PublishingWeb.GetPublishingWeb(web).GetPublishingPages();
-        PublishingPage home = pages.Add("Default.aspx"), search = pages.Add("SearchResults.aspx"), filtered = pages.Add("FilteredLibrary.aspx");
+        foreach (string name in new[] { "Default.aspx", "SearchResults.aspx", "FilteredLibrary.aspx" })
+        {
+            pages.Add(name);
+        }
         var published = new SPList("Published Documents");
         var pending = new SPList("Pending Documents");
         pending.Fields.Add(new SPField("Subject"));
@@ -27,7 +30,10 @@ public class SiteFeatureTests
 
         new Feature1EventReceiver().FeatureActivated(new SPFeatureReceiverProperties { Feature = new SPFeature { Parent = site } });
 
-        Assert.All(new[] { search, filtered }, p => Assert.False(p.IncludeInCurrentNavigation || p.IncludeInGlobalNavigation));
+        // Read anew, so only what the receiver saved counts.
+        pages = PublishingWeb.GetPublishingWeb(web).GetPublishingPages();
+        PublishingPage home = pages[web.Url + "/Pages/Default.aspx"];
+        Assert.All(pages.Where(p => p != home), p => Assert.False(p.IncludeInCurrentNavigation || p.IncludeInGlobalNavigation));
         Assert.True(home.IncludeInCurrentNavigation && home.IncludeInGlobalNavigation);
         Assert.Equal(new[] { "Subject", "Resource Type", "Publishing Department" }, published.Fields.Select(f => f.Title));
         Assert.Equal(new[] { "Subject", "Resource Type", "Publishing Department" }, pending.Fields.Select(f => f.Title));

@@ -35,6 +35,16 @@ public class WebConfigFeatureTests
         Assert.Empty(XDocument.Load(file).Descendants(Asm + "dependentAssembly"));
     }
 
+    [Theory]
+    [InlineData(typeof(WebConfigEntriesEventReceiver))]
+    [InlineData(typeof(WebConfigEntryEventReceiver))]
+    public void ActivationOnASiteFails(Type receiver)
+    {
+        var properties = new SPFeatureReceiverProperties { Feature = new SPFeature { Parent = new SPSite("http://intranet") } };
+
+        Assert.ThrowsAny<Exception>(() => ((SPFeatureReceiver)Activator.CreateInstance(receiver)).FeatureActivated(properties));
+    }
+
     private static string Activate(Type receiver, bool centralAdministration, int times)
     {
         string file = Path.Combine(AppContext.BaseDirectory, Guid.NewGuid() + ".config");

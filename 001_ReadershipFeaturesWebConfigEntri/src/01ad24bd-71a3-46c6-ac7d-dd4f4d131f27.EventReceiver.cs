@@ -18,11 +18,10 @@ namespace Readership.Features.WebConfigEntries
       public override void  FeatureActivated(SPFeatureReceiverProperties properties)
       {
         // The cast yields null when the feature's parent is not a web application; the access
-        // below then throws inside the try and is ignored.
+        // below then throws and activation fails.
         SPWebApplication oWebApp = properties.Feature.Parent as SPWebApplication;
         
-        // Any exception is swallowed, so activation reports success even when the configuration
-        // was left unchanged.
+        // Any exception is rethrown, so activation fails when the configuration was not changed.
         try
         {
           // The central administration application is never given these redirects.
@@ -33,6 +32,7 @@ namespace Readership.Features.WebConfigEntries
         }
         catch (Exception)
         {
+          throw;
         }
       }
 

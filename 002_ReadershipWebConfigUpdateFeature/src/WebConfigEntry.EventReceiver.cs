@@ -26,14 +26,14 @@ namespace ReadershipWebConfigUpdate.Features.WebConfigEntry
         {
             SPWebApplication webApp = properties.Feature.Parent as SPWebApplication;
 
-            // Any failure is swallowed, so activation succeeds even if the redirects were never
-            // written.
+            // Any failure is rethrown, so activation fails when the redirects were not written.
             try
             {
                 ModifyWebConfigEntries(webApp);
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public void ModifyWebConfigEntries(SPWebApplication oWebApp)

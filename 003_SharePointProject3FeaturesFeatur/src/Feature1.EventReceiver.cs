@@ -22,8 +22,8 @@ namespace SharePointProject3.Features.Feature1
             // The cast assumes a site-collection-scoped feature; at any other scope Parent is not
             // an SPSite and the cast throws InvalidCastException.
             SPSite oSiteCollection = (SPSite)properties.Feature.Parent;
-            // All page and list lookups below run against this one web.
-            SPWeb elevatedWeb = oSiteCollection.OpenWeb();
+            // All page and list lookups below run against this one web, disposed when the method ends.
+            using SPWeb elevatedWeb = oSiteCollection.OpenWeb();
 
             //create the publishing web reference object
             PublishingWeb pWeb = null;
@@ -45,10 +45,11 @@ namespace SharePointProject3.Features.Feature1
                 // The key is the web URL plus the page path, so a web at .../sites/a gives
                 // .../sites/a/Pages/SearchResults.aspx; a page that is absent is skipped.
                 allresult = ppCol[pWeb.Url + @"/Pages/SearchResults.aspx"];
-                // Clearing both flags hides the page from current (left) and global (top)
-                // navigation.
+                // Clearing both flags and updating the page hides it from current (left) and global
+                // (top) navigation.
                 allresult.IncludeInCurrentNavigation = false;
                 allresult.IncludeInGlobalNavigation = false;
+                allresult.Update();
             }
 
             //FilteredLibrary.aspx existence check
@@ -58,6 +59,7 @@ namespace SharePointProject3.Features.Feature1
                 allresult = ppCol[pWeb.Url + @"/Pages/FilteredLibrary.aspx"];
                 allresult.IncludeInCurrentNavigation = false;
                 allresult.IncludeInGlobalNavigation = false;
+                allresult.Update();
             }
 
             //PubDocumentDetails.aspx existence check
@@ -67,6 +69,7 @@ namespace SharePointProject3.Features.Feature1
                 allresult = ppCol[pWeb.Url + @"/Pages/PubDocumentDetails.aspx"];
                 allresult.IncludeInCurrentNavigation = false;
                 allresult.IncludeInGlobalNavigation = false;
+                allresult.Update();
             }
 
             //PendDocumentDetails.aspx existence check
@@ -76,6 +79,7 @@ namespace SharePointProject3.Features.Feature1
                 allresult = ppCol[pWeb.Url + @"/Pages/PendDocumentDetails.aspx"];
                 allresult.IncludeInCurrentNavigation = false;
                 allresult.IncludeInGlobalNavigation = false;
+                allresult.Update();
             }
 
 
