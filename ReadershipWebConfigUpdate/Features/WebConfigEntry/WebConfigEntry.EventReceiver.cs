@@ -20,7 +20,7 @@ namespace ReadershipWebConfigUpdate.Features.WebConfigEntry
         /// Holds the first entry from the last activation; the second entry is only a local
         /// variable.
         /// </summary>
-        SPWebConfigModification webConfigModifications = null;
+        SPWebConfigModification webConfigModification = null;
 
         public override void FeatureActivated(SPFeatureReceiverProperties properties)
         {
@@ -38,35 +38,35 @@ namespace ReadershipWebConfigUpdate.Features.WebConfigEntry
         }
         public void ModifyWebConfigEntries(SPWebApplication oWebApp)
         {
-            webConfigModifications = new SPWebConfigModification();
+            webConfigModification = new SPWebConfigModification();
             // Path matches assemblyBinding by local name and namespace URI because that element
             // sits in the asm.v1 namespace and a plain element name would not match it.
-            webConfigModifications.Path = @"configuration/runtime/*[local-name()='assemblyBinding' and namespace-uri()='urn:schemas-microsoft-com:asm.v1']";
+            webConfigModification.Path = @"configuration/runtime/*[local-name()='assemblyBinding' and namespace-uri()='urn:schemas-microsoft-com:asm.v1']";
             // Name must select exactly the node Value creates, so EnsureChildNode can tell the
             // entry already exists and not add a duplicate.
-            webConfigModifications.Name = @"*[local-name()='dependentAssembly'][*/@name='Microsoft.SharePoint.ApplicationPages'][*/@publicKeyToken='71e9bce111e9429c'][*/@culture='neutral']";
-            webConfigModifications.Value = @"<dependentAssembly><assemblyIdentity name='Microsoft.SharePoint.ApplicationPages' publicKeyToken='71e9bce111e9429c' culture='neutral' /><bindingRedirect oldVersion='12.0.0.0' newVersion='14.0.0.0' /></dependentAssembly>";
+            webConfigModification.Name = @"*[local-name()='dependentAssembly'][*/@name='Microsoft.SharePoint.ApplicationPages'][*/@publicKeyToken='71e9bce111e9429c'][*/@culture='neutral']";
+            webConfigModification.Value = @"<dependentAssembly><assemblyIdentity name='Microsoft.SharePoint.ApplicationPages' publicKeyToken='71e9bce111e9429c' culture='neutral' /><bindingRedirect oldVersion='12.0.0.0' newVersion='14.0.0.0' /></dependentAssembly>";
 
 
-            SPWebConfigModification webConfigModifications2 = new SPWebConfigModification();
-            webConfigModifications2.Path = @"configuration/runtime/*[local-name()='assemblyBinding' and namespace-uri()='urn:schemas-microsoft-com:asm.v1']";
-            webConfigModifications2.Name = @"*[local-name()='dependentAssembly'][*/@name='Microsoft.SharePoint.ApplicationPages.Administration'][*/@publicKeyToken='71e9bce111e9429c'][*/@culture='neutral']";
-            webConfigModifications2.Value = @"<dependentAssembly><assemblyIdentity name='Microsoft.SharePoint.ApplicationPages.Administration' publicKeyToken='71e9bce111e9429c' culture='neutral' /><bindingRedirect oldVersion='12.0.0.0' newVersion='14.0.0.0' /></dependentAssembly>";
+            SPWebConfigModification webConfigModification2 = new SPWebConfigModification();
+            webConfigModification2.Path = @"configuration/runtime/*[local-name()='assemblyBinding' and namespace-uri()='urn:schemas-microsoft-com:asm.v1']";
+            webConfigModification2.Name = @"*[local-name()='dependentAssembly'][*/@name='Microsoft.SharePoint.ApplicationPages.Administration'][*/@publicKeyToken='71e9bce111e9429c'][*/@culture='neutral']";
+            webConfigModification2.Value = @"<dependentAssembly><assemblyIdentity name='Microsoft.SharePoint.ApplicationPages.Administration' publicKeyToken='71e9bce111e9429c' culture='neutral' /><bindingRedirect oldVersion='12.0.0.0' newVersion='14.0.0.0' /></dependentAssembly>";
             
             
             // Each entry has its own Owner, so the two can later be found and removed by owner.
-            webConfigModifications.Owner = "Readership0";
-            webConfigModifications.Sequence = 0;
-            webConfigModifications.Type = SPWebConfigModification.SPWebConfigModificationType.EnsureChildNode;
+            webConfigModification.Owner = "Readership0";
+            webConfigModification.Sequence = 0;
+            webConfigModification.Type = SPWebConfigModification.SPWebConfigModificationType.EnsureChildNode;
 
-            webConfigModifications2.Owner = "Readership1";
-            webConfigModifications2.Sequence = 1;
-            webConfigModifications2.Type = SPWebConfigModification.SPWebConfigModificationType.EnsureChildNode;
+            webConfigModification2.Owner = "Readership1";
+            webConfigModification2.Sequence = 1;
+            webConfigModification2.Type = SPWebConfigModification.SPWebConfigModificationType.EnsureChildNode;
 
             // Adding does nothing on its own; Update persists it and the Apply calls write it to
             // web.config.
-            oWebApp.WebConfigModifications.Add(webConfigModifications);
-            oWebApp.WebConfigModifications.Add(webConfigModifications2);
+            oWebApp.WebConfigModifications.Add(webConfigModification);
+            oWebApp.WebConfigModifications.Add(webConfigModification2);
             oWebApp.Update();
 
             SPWebService.ContentService.ApplyWebConfigModifications();

@@ -23,19 +23,19 @@ namespace SharePointProject3.Features.Feature1
             // an SPSite and the cast throws InvalidCastException.
             SPSite oSiteCollection = (SPSite)properties.Feature.Parent;
             // All page and list lookups below run against this one web, disposed when the method ends.
-            using SPWeb elevatedWeb = oSiteCollection.OpenWeb();
+            using SPWeb oWeb = oSiteCollection.OpenWeb();
 
             //create the publishing web reference object
             PublishingWeb pWeb = null;
 
             //check the publishing web and get it on the web level 
-            PublishingWeb.IsPublishingWeb(elevatedWeb);
+            PublishingWeb.IsPublishingWeb(oWeb);
             // Page lookups key on full URLs built from pWeb.Url.
-            pWeb = PublishingWeb.GetPublishingWeb(elevatedWeb);
+            pWeb = PublishingWeb.GetPublishingWeb(oWeb);
             PublishingPageCollection ppCol = pWeb.GetPublishingPages();
 
             //SearchResults.aspx existence check
-            PublishingPage allresult = null;
+            PublishingPage page = null;
             //Iclude in current navigation and Global navigation false
 
 
@@ -44,42 +44,42 @@ namespace SharePointProject3.Features.Feature1
 
                 // The key is the web URL plus the page path, so a web at .../sites/a gives
                 // .../sites/a/Pages/SearchResults.aspx; a page that is absent is skipped.
-                allresult = ppCol[pWeb.Url + @"/Pages/SearchResults.aspx"];
+                page = ppCol[pWeb.Url + @"/Pages/SearchResults.aspx"];
                 // Clearing both flags and updating the page hides it from current (left) and global
                 // (top) navigation.
-                allresult.IncludeInCurrentNavigation = false;
-                allresult.IncludeInGlobalNavigation = false;
-                allresult.Update();
+                page.IncludeInCurrentNavigation = false;
+                page.IncludeInGlobalNavigation = false;
+                page.Update();
             }
 
             //FilteredLibrary.aspx existence check
             if (ppCol[pWeb.Url + @"/Pages/FilteredLibrary.aspx"] != null)
             {
 
-                allresult = ppCol[pWeb.Url + @"/Pages/FilteredLibrary.aspx"];
-                allresult.IncludeInCurrentNavigation = false;
-                allresult.IncludeInGlobalNavigation = false;
-                allresult.Update();
+                page = ppCol[pWeb.Url + @"/Pages/FilteredLibrary.aspx"];
+                page.IncludeInCurrentNavigation = false;
+                page.IncludeInGlobalNavigation = false;
+                page.Update();
             }
 
             //PubDocumentDetails.aspx existence check
             if (ppCol[pWeb.Url + @"/Pages/PubDocumentDetails.aspx"] != null)
             {
 
-                allresult = ppCol[pWeb.Url + @"/Pages/PubDocumentDetails.aspx"];
-                allresult.IncludeInCurrentNavigation = false;
-                allresult.IncludeInGlobalNavigation = false;
-                allresult.Update();
+                page = ppCol[pWeb.Url + @"/Pages/PubDocumentDetails.aspx"];
+                page.IncludeInCurrentNavigation = false;
+                page.IncludeInGlobalNavigation = false;
+                page.Update();
             }
 
             //PendDocumentDetails.aspx existence check
             if (ppCol[pWeb.Url + @"/Pages/PendDocumentDetails.aspx"] != null)
             {
 
-                allresult = ppCol[pWeb.Url + @"/Pages/PendDocumentDetails.aspx"];
-                allresult.IncludeInCurrentNavigation = false;
-                allresult.IncludeInGlobalNavigation = false;
-                allresult.Update();
+                page = ppCol[pWeb.Url + @"/Pages/PendDocumentDetails.aspx"];
+                page.IncludeInCurrentNavigation = false;
+                page.IncludeInGlobalNavigation = false;
+                page.Update();
             }
 
 
@@ -88,8 +88,8 @@ namespace SharePointProject3.Features.Feature1
 
 
             //Adding Column on Published Documents library
-            SPList list = elevatedWeb.Lists["Published Documents"];
-            SPContentType contentType = elevatedWeb.AvailableContentTypes["Healthcare Policy"];
+            SPList list = oWeb.Lists["Published Documents"];
+            SPContentType contentType = oWeb.AvailableContentTypes["Healthcare Policy"];
 
 
             // Each check lets the feature be reactivated without adding a column the library
@@ -114,8 +114,8 @@ namespace SharePointProject3.Features.Feature1
 
 
             //Adding Column on Pending Documents library   
-            SPList list2 = elevatedWeb.Lists["Pending Documents"];
-            SPContentType contentType2 = elevatedWeb.AvailableContentTypes["Healthcare Policy"];
+            SPList list2 = oWeb.Lists["Pending Documents"];
+            SPContentType contentType2 = oWeb.AvailableContentTypes["Healthcare Policy"];
 
 
             if (!list2.Fields.ContainsField("Subject"))
