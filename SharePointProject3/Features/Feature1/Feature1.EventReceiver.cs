@@ -115,7 +115,6 @@ namespace SharePointProject3.Features.Feature1
 
             //Adding Column on Pending Documents library   
             SPList list2 = oWeb.Lists["Pending Documents"];
-            SPContentType contentType2 = oWeb.AvailableContentTypes["Healthcare Policy"];
 
 
             if (!list2.Fields.ContainsField("Subject"))
